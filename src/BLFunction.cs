@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Web.UI.WebControls;
 
 namespace BridaBex
 {

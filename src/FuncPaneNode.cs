@@ -23,6 +23,7 @@ namespace BridaBex
 
 		public void Add (FuncPaneNode argNode)
 		{
+			SubNodeArrayList.Add (argNode);
 		}
 
 	}
