@@ -164,7 +164,7 @@ namespace BridaBex
                     ifind = ss.Substring(0, ifind - 1).LastIndexOf(" ");
                     if (ifind > 0)
                     {
-                        ss = ss.Substring(0, ifind - 1);
+                        ss = ss.Substring(0, ifind);
                     }
                     else
                     {

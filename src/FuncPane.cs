@@ -714,7 +714,6 @@ namespace BridaBex
 							clientscript+="\t</div>";
 						}
 					}
-				}
 
 				clientscript+="</div>";
 
@@ -729,6 +728,7 @@ namespace BridaBex
 				else
 				{
 					nowtop+=short.Parse(LabHeight);
+				}
 				}
 
 			}

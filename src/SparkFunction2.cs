@@ -695,7 +695,7 @@ namespace BridaBex
 
 					}
 					if(control.HasControls())
-						SetControlEnable(control,isReadOnly);
+						SetControlEnable(control,!isReadOnly);
 				 }
 			} 
 

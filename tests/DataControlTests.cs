@@ -106,6 +106,25 @@ public class DataControlTests
 		name.Text = "O'[x]&lt;";
 		Assert.Equal("", UIDataCheck.CheckDataOnControl(form));
 		Assert.Equal("O‘【x】<", name.Text);
+
+		DBTextBox when = Text(form, "When", "2024-3-5 9:30");
+		when.DataFieldType = DataFieldTypes.DateTimeType;
+		Assert.Equal("", UIDataCheck.CheckDataOnControl(form));
+		Assert.Equal("2024-03-05 09:30:00", when.Text);
+	}
+
+	[Theory]
+	[InlineData(DropDownListTypes.Text)]
+	[InlineData(DropDownListTypes.Value)]
+	public void CheckDataOnControlRefusesAnEmptyListOnlyWhenItCannotBeNull(DropDownListTypes type)
+	{
+		Panel form = new Panel();
+		DBDropDownList city = List(form, "City", type, "", "", "Beijing", "010");
+		Assert.Equal("", UIDataCheck.CheckDataOnControl(form));
+		city.CanBeNull = false;
+		Assert.Equal("“City名”不能为空！", UIDataCheck.CheckDataOnControl(form));
+		city.SelectedIndex = 1;
+		Assert.Equal("", UIDataCheck.CheckDataOnControl(form));
 	}
 
 	[Fact]

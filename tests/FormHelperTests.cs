@@ -186,8 +186,10 @@ public class FormHelperTests
 		CheckBox active = Add(form, new CheckBox(), "CHK_Active");
 		LinkButton link = Add(form, new LinkButton(), "LNK_Go");
 		HtmlInputFile file = Add(form, new HtmlInputFile(), "FILE_Doc");
+		TextBox nested = Add(Add(form, new Panel(), "box"), new TextBox(), "TXT_Nested");
 
 		Call(fn, "SetChildControlsReadOnlyPropertyAndBorderStyle", form, true);
+		Assert.False(nested.Enabled);
 		Assert.True(name.ReadOnly);
 		Assert.False(kind.Enabled);
 		Assert.False(active.Enabled);

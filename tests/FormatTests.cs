@@ -14,6 +14,7 @@ public class FormatTests
 	[InlineData(DataFieldTypes.DateType, "2024-3-5", "2024-03-05")]
 	[InlineData(DataFieldTypes.DateType, "2024-13-01", "")]
 	[InlineData(DataFieldTypes.DateTimeType, "2024-03-15 10:30:00", "2024-03-15 10:30:00")]
+	[InlineData(DataFieldTypes.DateTimeType, "2024-03-05 10:30:00", "2024-03-05 10:30:00")]
 	[InlineData(DataFieldTypes.DateTimeType, "2024-03-15", "")]
 	[InlineData(DataFieldTypes.BooleanType, "true", "True")]
 	[InlineData(DataFieldTypes.BooleanType, "yes", "")]
