@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Builds the library, its tests and the SQL Server stand-in, starts the stand-in on a free
-# loopback port with an empty data file and the schema, runs the tests under Mono, then stops it.
+# loopback port with an empty data file and the schema, starts the example site as the README
+# does on free ports, runs the tests under Mono, then stops both.
 set -eu
 cd "$(dirname "$0")/.."
 dotnet build tests/BackEnd.Tests.csproj -nologo -v q
@@ -12,9 +13,13 @@ free_port() { python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1",
 sql_port=$(free_port)
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$sql_port" "$work/data.db" src/schema.sql > "$work/sqlserver.log" 2>&1 &
 sql_pid=$!
-trap 'kill $sql_pid 2>/dev/null || true' EXIT
+SITE_PORT=$(free_port) FASTCGI_PORT=$(free_port) SQL_PORT=$(free_port) bash example/start.sh > "$work/site.log" 2>&1 &
+site_pid=$!
+trap 'kill $sql_pid $site_pid 2>/dev/null || true' EXIT
 for i in $(seq 50); do grep -q listening "$work/sqlserver.log" && break; sleep 0.2; done
-sed -i "s/127\.0\.0\.1,[0-9]*/127.0.0.1,$sql_port/g" tests/bin/Debug/net48/BackEnd.Tests.dll.config
+for i in $(seq 180); do grep -q "Example site" "$work/site.log" && break; sleep 1; done
+site=$(sed -n 's|^Example site: \(http://[^/]*/\).*|\1|p' "$work/site.log")
+sed -i -e "s/127\.0\.0\.1,[0-9]*/127.0.0.1,$sql_port/g" -e "s|http://127\.0\.0\.1:[0-9]*/|$site|" tests/bin/Debug/net48/BackEnd.Tests.dll.config
 
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 set +e
