@@ -29,7 +29,7 @@ namespace BridaBex
 					}
 				}
 
-				char chr = snewPwd[0];
+				char chr = snewPwd.Length > 0 ? snewPwd[0] : ' ';
 				string strchr = chr.ToString().PadRight(snewPwd.Length, chr);
 				if (snewPwd.ToUpper() == strchr.ToUpper())
 				{
@@ -64,7 +64,7 @@ namespace BridaBex
 		}
 		public static void GotoSafePage(Page page)
 		{
-			page.Response.Redirect("~/public/BLSafePage.aspx?url="+ page.Request.RawUrl);
+			page.Response.Redirect("~/public/BLSafePage.aspx?url="+ page.Server.UrlEncode(page.Request.RawUrl));
 		}
 		public static string FormatDataValue(BridaBex.DataFieldTypes argFieldType,string argDataValue)
 		{

@@ -72,7 +72,7 @@ namespace BridaBex
 		/// <param name="fileContent">文件内容</param>
 		public void WriteFile(byte[] fileContent)
 		{
-			FileStream fs = new FileStream (m_FileName, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+			FileStream fs = new FileStream (m_FileName, FileMode.Create, FileAccess.ReadWrite);
 			BinaryWriter bw = new System.IO.BinaryWriter(fs);
 			bw.Write(fileContent);
 			bw.Flush();

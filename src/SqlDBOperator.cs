@@ -190,7 +190,7 @@ namespace BridaBex
 			catch(Exception ms)
 			{
                 this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
-                throw new Exception("操作数据库失败。");
+                throw new Exception("操作数据库失败。",ms);
 			}
 		}
 
@@ -217,7 +217,7 @@ namespace BridaBex
 			catch(Exception ms)
 			{
                 this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
-                throw new Exception("操作数据库失败。");
+                throw new Exception("操作数据库失败。",ms);
 			}
 		}
 		
@@ -330,7 +330,7 @@ namespace BridaBex
 			catch(Exception ms)
 			{
                 this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
-                throw new Exception("操作数据库失败。");
+                throw new Exception("操作数据库失败。",ms);
 			}
 		}
 
@@ -370,13 +370,22 @@ namespace BridaBex
 
             try { 
                 SqlCommand m_Command = new SqlCommand(strSql, (SqlConnection)this.Connection);
+                if (m_bTrans)
+                {
+                    m_Command.Transaction = m_Trans;
+                }
                 m_Command.Parameters.AddWithValue("@SQL", sSQL);
                 m_Command.Parameters.AddWithValue("@ErrMsg", sErrorMsg);
                 m_Command.Parameters.AddWithValue("@ErrType", sErrType ?? string.Empty);
                 m_Command.Parameters.AddWithValue("@Page", sPage);
+                this.Open();
                 m_Command.ExecuteNonQuery();
             }
             catch { 
+            }
+            if (!m_bTrans)
+            {
+                this.Close();
             }
         }
         #endregion

@@ -106,7 +106,7 @@ namespace BridaBex
 			{
 				case (DropDownListTypes.Text):
 				{
-					if (!argDBDropDownList.CanBeNull && argDBDropDownList.SelectedItem.Text.Trim().Length <= 0)
+					if (!argDBDropDownList.CanBeNull && (argDBDropDownList.SelectedItem == null || argDBDropDownList.SelectedItem.Text.Trim().Length <= 0))
 					{
 						strError = "“"+argDBDropDownList.ChineseFieldName+"”不能为空！";
 					}
@@ -114,7 +114,7 @@ namespace BridaBex
 				}
 				case (DropDownListTypes.Value):
 				{
-					if (!argDBDropDownList.CanBeNull && argDBDropDownList.SelectedItem.Value.Trim().Length <= 0)
+					if (!argDBDropDownList.CanBeNull && (argDBDropDownList.SelectedItem == null || argDBDropDownList.SelectedItem.Value.Trim().Length <= 0))
 					{
 						strError = "“"+argDBDropDownList.ChineseFieldName+"”不能为空！";
 					}

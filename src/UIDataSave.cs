@@ -29,17 +29,20 @@ namespace BridaBex
 			if (argDropDownList != null && argDataSet != null)
 			{
 				string strTemp = string.Empty;
-				switch (argDropDownList.DDListType)
+				if (argDropDownList.SelectedItem != null)
 				{
-					case (DropDownListTypes.Text):
+					switch (argDropDownList.DDListType)
 					{
-						strTemp = argDropDownList.SelectedItem.Text;
-						break;
-					}
-					case (DropDownListTypes.Value):
-					{
-						strTemp = argDropDownList.SelectedItem.Value;
-						break;
+						case (DropDownListTypes.Text):
+						{
+							strTemp = argDropDownList.SelectedItem.Text;
+							break;
+						}
+						case (DropDownListTypes.Value):
+						{
+							strTemp = argDropDownList.SelectedItem.Value;
+							break;
+						}
 					}
 				}
 				if (argUseTableName)

@@ -84,7 +84,7 @@ namespace BridaBex
 			//声明并初始化子句字符串
 			string m_SearchClause = string.Empty;
 
-			if (argDBDropDownList != null)
+			if (argDBDropDownList != null && argDBDropDownList.SelectedItem != null)
 			{
 				string m_Data;
 				string m_FieldName;

@@ -36,7 +36,11 @@ namespace BridaBex
 		public byte[] GetUpFileBuffer() {
 			int filesize = GetUpFileSize();
 			byte[] buffer = new byte[filesize];
-			InputFile.PostedFile.InputStream.Read(buffer, 0, filesize);
+			int offset = 0, count;
+			while (offset < filesize && (count = InputFile.PostedFile.InputStream.Read(buffer, offset, filesize - offset)) > 0)
+			{
+				offset += count;
+			}
 			return buffer;
 		}
 
@@ -46,7 +50,7 @@ namespace BridaBex
 		/// <returns>文件的名称，string类型</returns>
 		public string GetUpFileName() {
 			string fileName = InputFile.PostedFile.FileName;
-			return fileName.Substring(fileName.LastIndexOf("\\") + 1);
+			return fileName.Substring(fileName.LastIndexOfAny(new char[] {'\\', '/'}) + 1);
 		}
 
 		/// <summary>

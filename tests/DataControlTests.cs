@@ -125,6 +125,8 @@ public class DataControlTests
 		Assert.Equal("“City名”不能为空！", UIDataCheck.CheckDataOnControl(form));
 		city.SelectedIndex = 1;
 		Assert.Equal("", UIDataCheck.CheckDataOnControl(form));
+		city.Items.Clear();
+		Assert.Equal("“City名”不能为空！", UIDataCheck.CheckDataOnControl(form));
 	}
 
 	[Fact]
@@ -136,7 +138,7 @@ public class DataControlTests
 		form.Controls.Add(inner);
 		DBTextBox name = Text(inner, "Name", "Bob");
 		DBTextBox born = Text(form, "Born", "");
-		List(form, "City", DropDownListTypes.Value, "Beijing", "010");
+		DBDropDownList city = List(form, "City", DropDownListTypes.Value, "Beijing", "010");
 		DBCheckBox active = new DBCheckBox();
 		active.DataFieldName = "Active";
 		form.Controls.Add(active);
@@ -144,6 +146,9 @@ public class DataControlTests
 		UIDataSave.SaveControlValueToDataSet(form, ds, false);
 		DataRow row = ds.Tables[0].Rows[0];
 		Assert.Equal(new object[] { "Bob", DBNull.Value, "010", false }, row.ItemArray);
+		city.Items.Clear();
+		UIDataSave.SaveControlValueToDataSet(form, ds, false);
+		Assert.Equal(DBNull.Value, row["City"]);
 
 		name.Text = "Cid";
 		name.TableName = "person";

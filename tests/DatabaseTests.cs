@@ -120,7 +120,7 @@ public class DatabaseTests
 
 		DBOperator closed = DBOperatorFactory.GetDBOperator(Conn);
 		Assert.Equal("操作数据库失败。", Assert.Throws<Exception>(() => closed.ExeSqlForDataSet("select * from no_such_view", "t")).Message);
-		Assert.Equal("0", db.ExeSqlForString("select count(*) from [log] where [SQL] like '%no_such_view%'"));
+		Assert.Equal("1", db.ExeSqlForString("select count(*) from [log] where [SQL] like '%no_such_view%'"));
 	}
 
 	[Fact]

@@ -96,6 +96,7 @@ public class ExampleSiteTests
 		string page = PostBack(File("note.txt", 2048), "Name", "Amy", "UploadButton", "上传");
 		Assert.Contains("href=\"uploads/note.txt\">note.txt</a>", page);
 		Assert.Equal(new string('x', 2048), Get("uploads/note.txt"));
+		Assert.Contains("href=\"uploads/report.txt\">report.txt</a>", PostBack(File("docs/report.txt", 10), "Name", "Amy", "UploadButton", "上传"));
 
 		Assert.Contains(">不能上传大于10KB的文件！</span>", PostBack(File("big.txt", 10 * 1024 + 1), "Name", "Amy", "UploadButton", "上传"));
 		Assert.Contains(">此文件类型不能上传！</span>", PostBack(File("tool.exe", 10), "Name", "Amy", "UploadButton", "上传"));
