@@ -239,15 +239,14 @@ namespace BridaBex
 		{
 			if (str.IndexOf("<") < 0)
 			{			
-				str = str.Replace(" ","");				
 				str = str.Replace("<","&lt;");
 				str = str.Replace(">","&gt;");
 				str = str.Replace( ((char)10).ToString(),"<br>");
-				str = str.Replace("1900-1-10:00:00".ToString(),"");
+				str = str.Replace("1900-1-1 0:00:00".ToString(),"");
 				str = str.Replace(".000000".ToString(),"");
 				str = str.Replace(".00000".ToString(),"");
 				str = str.Replace(".0000".ToString(),"");
-				str = str.Replace("0:00:00".ToString(),"");
+				str = str.Replace(" 0:00:00".ToString(),"");
 				str = str.Replace(":00:00".ToString(),":00");
 			}
 			return str;
@@ -273,7 +272,7 @@ namespace BridaBex
 		/// <returns>连接字串返回类型[OLEDB][SQL]</returns>
 		private static string GetConntionType(string connStr)
 		{
-			if (connStr.IndexOf("provider=")<0)
+			if (connStr.ToLower().IndexOf("provider=")<0)
 			{
 				return "SQL";
 			}
@@ -423,7 +422,7 @@ namespace BridaBex
 								string selectedValue = ds.Tables[0].Rows[0][temp].ToString();
 								if (ddl.Items.FindByText(selectedValue) != null)
 								{
-									ddl.SelectedValue = selectedValue;
+									ddl.SelectedValue = ddl.Items.FindByText(selectedValue).Value;
 								}
 								else if (ddl.Items.FindByValue(selectedValue) != null)
 								{
@@ -633,6 +632,10 @@ namespace BridaBex
 
 								if (ddl.Items.FindByText(selectedValue) != null)
 								{
+									ddl.SelectedValue = ddl.Items.FindByText(selectedValue).Value;
+								}
+								else if (ddl.Items.FindByValue(selectedValue) != null)
+								{
 									ddl.SelectedValue = selectedValue;
 								}
 								else
@@ -707,13 +710,13 @@ namespace BridaBex
 					}
 					else
 					{
-						UpdateValue = "";
+						UpdateValue = null;
 					}
-					if (UpdateValue == "" || UpdateValue == null)
+					if (UpdateValue == "")
 					{
 						dr[temp] = System.DBNull.Value;					
 					}
-					else
+					else if (UpdateValue != null)
 					{				
 						dr[temp] = UpdateValue;
 					}
@@ -852,7 +855,7 @@ namespace BridaBex
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding() ; 
 			char[] separators = {'+', ' '} ; 
 			string[] parts = null ; 
-			parts = sIn.Split(separators, 100) ;
+			parts = sIn.Split(separators) ;
 			int length = parts.GetLength(0) ; 
 			byte[] bytes = new byte[length] ; 
 			

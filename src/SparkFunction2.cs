@@ -223,16 +223,15 @@ namespace BridaBex
 		{
 			if(str.IndexOf("<") < 0)
 			{
-				str = str.Replace(" ","");
 				str = str.Replace("<","&lt;");
 				str = str.Replace(">","&gt;");
 				str = str.Replace('\n'.ToString(),"<br>");
-				str = str.Replace("1900-1-10:00:00".ToString(),"");
+				str = str.Replace("1900-1-1 0:00:00".ToString(),"");
 
 				str = str.Replace(".000000".ToString(),"");
 				str = str.Replace(".00000".ToString(),"");
 				str = str.Replace(".0000".ToString(),"");
-				str = str.Replace("0:00:00".ToString(),"");
+				str = str.Replace(" 0:00:00".ToString(),"");
 				str = str.Replace(":00:00".ToString(),":00");
 			}		
 			return str;
@@ -255,7 +254,7 @@ namespace BridaBex
 		/// <returns></returns>
 		private static string  GetConntionType(string connStr)
 		{
-			if(connStr.IndexOf("provider=")<0)
+			if(connStr.ToLower().IndexOf("provider=")<0)
 				return("SQL");
 			else
 				return("OLEDB");
@@ -386,7 +385,7 @@ namespace BridaBex
 							DropDownList everyDropDownList=(DropDownList)parentControl.Controls[i];
 							string fieldValue=ds.Tables[0].Rows[0][columnIndex].ToString();
 							if (everyDropDownList.Items.FindByText(fieldValue)!=null) 
-								everyDropDownList.SelectedValue=fieldValue;
+								everyDropDownList.SelectedValue=everyDropDownList.Items.FindByText(fieldValue).Value;
 							else if (everyDropDownList.Items.FindByValue(fieldValue)!=null)
 								everyDropDownList.SelectedValue=fieldValue;
 							else 
@@ -587,6 +586,8 @@ namespace BridaBex
 						DropDownList everyDropDownList=(DropDownList)parentControl.Controls[i];
 						string fieldValue=ds.Tables[0].Rows[0][columnIndex].ToString();
 						if (everyDropDownList.Items.FindByText(fieldValue)!=null) 
+							everyDropDownList.SelectedValue=everyDropDownList.Items.FindByText(fieldValue).Value;
+						else if (everyDropDownList.Items.FindByValue(fieldValue)!=null)
 							everyDropDownList.SelectedValue=fieldValue;
 						else 
 						{
@@ -645,10 +646,10 @@ namespace BridaBex
 							tempStr="false";
 					}
 					else
-						tempStr="";
-					if (tempStr==""||tempStr==null) 
+						tempStr=null;
+					if (tempStr=="") 
 						dr[columnIndex]=DBNull.Value;
-					else
+					else if (tempStr!=null)
 						dr[columnIndex]=tempStr;
 				}
 						
@@ -780,7 +781,7 @@ namespace BridaBex
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 			char[] split = {'+',' '};
 			string[] lengthArray=null;
-			lengthArray=sIn.Split(split,100);
+			lengthArray=sIn.Split(split);
 			int length=lengthArray.GetLength(0);
 			byte[] result = new byte[length];
 			for(int i=0; i<length; i++)
@@ -797,7 +798,7 @@ namespace BridaBex
 		/// <returns></returns>
 		public static string Utf8Encode(string sIn)
 		{
-			if (sIn==null) return string.Empty;
+			if (sIn==null || sIn.Length==0) return string.Empty;
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 			byte[] lengthArray = encoding.GetBytes(sIn);
 			int length=lengthArray.GetLength(0);

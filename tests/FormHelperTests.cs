@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using BridaBex;
+using SkySword.Web.UI;
 using Xunit;
 
 // BLFunction2 and SparkFunction2 are twins: every test runs through both.
@@ -36,6 +37,16 @@ public class FormHelperTests
 		DataSet ds = new DataSet();
 		ds.Tables.Add(table);
 		return ds;
+	}
+
+	[Theory]
+	[InlineData(typeof(BLFunction2))]
+	[InlineData(typeof(SparkFunction2))]
+	public void BindPowerDataGridTellsOleDbByItsProvider(Type fn)
+	{
+		PowerDataGrid grid = new PowerDataGrid();
+		Assert.ThrowsAny<Exception>(() => Call(fn, "BindPowerDataGrid", "Provider=SQLOLEDB;Data Source=none", "select 1", grid));
+		Assert.Equal("OLEDB", grid.TypeOfConnection);
 	}
 
 	[Theory]
@@ -107,6 +118,11 @@ public class FormHelperTests
 		DropDownList kind = Add(form, new DropDownList(), "DDL_Kind");
 		kind.Items.Add(new ListItem("a", "a"));
 		CheckBox active = Add(form, new CheckBox(), "CHK_Active");
+		DropDownList byValue = Add(form, new DropDownList(), "DDV_Kind");
+		byValue.Items.Add(new ListItem("Bee", "b"));
+		DropDownList byText = Add(form, new DropDownList(), "DDT_Kind");
+		byText.Items.Add(new ListItem("x", "1"));
+		byText.Items.Add(new ListItem("b", "2"));
 
 		if (method == "PutValuesToControls")
 			Call(fn, method, OneRow(), form);
@@ -118,6 +134,8 @@ public class FormHelperTests
 		Assert.Equal("b", kind.SelectedValue);
 		Assert.Equal(2, kind.Items.Count);
 		Assert.True(active.Checked);
+		Assert.Equal("b:1", byValue.SelectedValue + ":" + byValue.Items.Count);
+		Assert.Equal("2:2", byText.SelectedValue + ":" + byText.Items.Count);
 	}
 
 	[Theory]
@@ -256,9 +274,13 @@ public class FormHelperTests
 		Assert.Equal("abc", Call(fn, "SubTitle", "abc", 4));
 		Assert.Equal("228+184+173+97", Call(fn, "Utf8Encode", "中a"));
 		Assert.Equal("中a", Call(fn, "Utf8Decode", "228+184+173+97"));
+		Assert.Equal("", Call(fn, "Utf8Encode", ""));
+		string longText = new string('中', 40);
+		Assert.Equal(longText, Call(fn, "Utf8Decode", Call(fn, "Utf8Encode", longText)));
 		Assert.Equal("2024-03-05", Call(fn, "FormatToDate", "2024-3-5 10:00"));
 		Assert.Equal("1900-01-01", Call(fn, "FormatToDate", ""));
-		Assert.Equal("a&gt;b<br>12:00", Call(fn, "FormatString", "a >b\n12:00:00"));
+		Assert.Equal("a &gt;b<br>12:00", Call(fn, "FormatString", "a >b\n12:00:00"));
+		Assert.Equal("2024-3-1 10:00", Call(fn, "FormatString", "2024-3-1 10:00:00"));
 		Assert.Equal("<b> x</b>", Call(fn, "FormatString", "<b> x</b>"));
 	}
 }
