@@ -81,7 +81,7 @@ namespace BridaBex
 				return "SQL";
 			}
 			else
-				return "OLEm_db";
+				return "OLEDB";
 		}
 		private static string GetDataValue(string argFieldName,DataSet argDataSet)
 		{
