@@ -10,8 +10,8 @@ namespace BridaBex
 		}
 		public static string  CheckPasswordStrong(string snewPwd)
 		{
-			string strErr = System.Configuration.ConfigurationSettings.AppSettings["PasswordMinLength"];
-			string PasswordMinLength = FormatDataValue(BridaBex.DataFieldTypes.IntegerType, strErr);
+			string strMinLength = System.Configuration.ConfigurationSettings.AppSettings["PasswordMinLength"];
+			string PasswordMinLength = FormatDataValue(BridaBex.DataFieldTypes.IntegerType, strMinLength);
 			if( PasswordMinLength != "" && (snewPwd.Length < int.Parse(PasswordMinLength)) )
 			{
 				return string.Format("密码长度至少{0}位",PasswordMinLength);

@@ -564,7 +564,7 @@ namespace BridaBex
 		{
 			string LabHeight="22";
 			
-			string s="";
+			string TotalHeight="";
 			
 			string MenuHeight="470";
 			
@@ -617,12 +617,12 @@ namespace BridaBex
 				// 3 sections this is 470 + 22 * (3 - 1) = 514 pixels.
 				int nowheight=short.Parse(MenuHeight)+short.Parse(LabHeight)*(nodecount-1);
 				
-				s=nowheight.ToString();
+				TotalHeight=nowheight.ToString();
 
-				// The argument order matters here. The combined height s fills the MenuHeight
+				// The argument order matters here. The combined height TotalHeight fills the MenuHeight
 				// slot, which sizes the outer board. The plain "470" fills MenuBodyHeight, which
 				// becomes bodyHeight and the arrow and slide extents.
-				clientscript+=CreateFrist(nodecount.ToString(),LabHeight.ToString(),s,MenuHeight,MoveSpeed,GenColor,GenSunColor,GenDarkColor,NowColor,NowSunColor,NowDarkColor,MenuColor,MenuSunColor,MenuDarkColor);
+				clientscript+=CreateFrist(nodecount.ToString(),LabHeight.ToString(),TotalHeight,MenuHeight,MoveSpeed,GenColor,GenSunColor,GenDarkColor,NowColor,NowSunColor,NowDarkColor,MenuColor,MenuSunColor,MenuDarkColor);
 				
 				for(i=0;i<nodecount;i++)
 				{

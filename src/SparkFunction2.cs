@@ -780,13 +780,13 @@ namespace BridaBex
 			if (sIn==null) return string.Empty;
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 			char[] split = {'+',' '};
-			string[] lengthArray=null;
-			lengthArray=sIn.Split(split);
-			int length=lengthArray.GetLength(0);
+			string[] parts=null;
+			parts=sIn.Split(split);
+			int length=parts.GetLength(0);
 			byte[] result = new byte[length];
 			for(int i=0; i<length; i++)
 			{
-				result[i]=byte.Parse(lengthArray[i]);
+				result[i]=byte.Parse(parts[i]);
 			}
 			return encoding.GetString(result);
 		}
@@ -800,14 +800,14 @@ namespace BridaBex
 		{
 			if (sIn==null || sIn.Length==0) return string.Empty;
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-			byte[] lengthArray = encoding.GetBytes(sIn);
-			int length=lengthArray.GetLength(0);
+			byte[] bytes = encoding.GetBytes(sIn);
+			int length=bytes.GetLength(0);
 			string result="";
 			for(int i=0; i<length-1; i++)
 			{
-				result=result+lengthArray[i]+"+";
+				result=result+bytes[i]+"+";
 			}
-			return result+lengthArray[length-1];
+			return result+bytes[length-1];
 		}
 
 		/// <summary>

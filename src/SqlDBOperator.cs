@@ -40,9 +40,9 @@ namespace BridaBex
 				{
 					continue;
 				}
-				m_AddedSql = myEntry.Key.ToString();
-				m_AddedTable = myEntry.Value.ToString();
-				AddTableToDataSet (m_AddedTable, m_AddedSql, m_TheDataSet);
+				m_AddedTable = myEntry.Key.ToString();
+				m_AddedSql = myEntry.Value.ToString();
+				AddTableToDataSet (m_AddedSql, m_AddedTable, m_TheDataSet);
 			}
 			return(m_TheDataSet);
 		}
@@ -63,9 +63,9 @@ namespace BridaBex
 				{
 					continue;
 				}
-				m_AddedSql = myEntry.Key.ToString();
-				m_AddedTable = myEntry.Value.ToString();
-				AddTableToDataSet (m_AddedTable, m_AddedSql, argDataSet);
+				m_AddedTable = myEntry.Key.ToString();
+				m_AddedSql = myEntry.Value.ToString();
+				AddTableToDataSet (m_AddedSql, m_AddedTable, argDataSet);
 			}
 		}
 
@@ -274,9 +274,9 @@ namespace BridaBex
 				{
 					continue;
 				}
-				m_AddedSql = myEntry.Key.ToString();
-				m_AddedTable = myEntry.Value.ToString();
-				Update (m_AddedTable, m_AddedSql, argDataSet);
+				m_AddedTable = myEntry.Key.ToString();
+				m_AddedSql = myEntry.Value.ToString();
+				Update (m_AddedSql, m_AddedTable, argDataSet);
 			}
 		}
 		/// <summary>
