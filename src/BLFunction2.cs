@@ -63,7 +63,7 @@ namespace BridaBex
                     System.Web.UI.WebControls.DropDownList tempDropDownList = (System.Web.UI.WebControls.DropDownList)parentControl.Controls[i];
                     if (tempDropDownList != null && tempDropDownList.SelectedValue.Trim().Length <= 0)
                     {
-                        errorString = "<script language=javascript>alert('" + tempDropDownList.CssClass.ToString() + "不能为空!')</script>";
+                        errorString = "<script language=javascript>alert('" + tempDropDownList.CssClass + "不能为空!')</script>";
                         break;
                     }
                 }
@@ -241,13 +241,13 @@ namespace BridaBex
 			{			
 				str = str.Replace("<","&lt;");
 				str = str.Replace(">","&gt;");
-				str = str.Replace( ((char)10).ToString(),"<br>");
-				str = str.Replace("1900-1-1 0:00:00".ToString(),"");
-				str = str.Replace(".000000".ToString(),"");
-				str = str.Replace(".00000".ToString(),"");
-				str = str.Replace(".0000".ToString(),"");
-				str = str.Replace(" 0:00:00".ToString(),"");
-				str = str.Replace(":00:00".ToString(),":00");
+				str = str.Replace("\n","<br>");
+				str = str.Replace("1900-1-1 0:00:00","");
+				str = str.Replace(".000000","");
+				str = str.Replace(".00000","");
+				str = str.Replace(".0000","");
+				str = str.Replace(" 0:00:00","");
+				str = str.Replace(":00:00",":00");
 			}
 			return str;
 		}

@@ -622,7 +622,7 @@ namespace BridaBex
 				// The argument order matters here. The combined height TotalHeight fills the MenuHeight
 				// slot, which sizes the outer board. The plain "470" fills MenuBodyHeight, which
 				// becomes bodyHeight and the arrow and slide extents.
-				clientscript+=CreateFrist(nodecount.ToString(),LabHeight.ToString(),TotalHeight,MenuHeight,MoveSpeed,GenColor,GenSunColor,GenDarkColor,NowColor,NowSunColor,NowDarkColor,MenuColor,MenuSunColor,MenuDarkColor);
+				clientscript+=CreateFrist(nodecount.ToString(),LabHeight,TotalHeight,MenuHeight,MoveSpeed,GenColor,GenSunColor,GenDarkColor,NowColor,NowSunColor,NowDarkColor,MenuColor,MenuSunColor,MenuDarkColor);
 				
 				for(i=0;i<nodecount;i++)
 				{

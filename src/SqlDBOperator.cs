@@ -162,7 +162,7 @@ namespace BridaBex
 			}
 			catch(Exception ms)
 			{
-                this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
+                this.AddToDBLog(argSql, ms.StackTrace, "SQL错误","");
 				throw new Exception("操作数据库失败。",ms);
 			}
 		}
@@ -189,7 +189,7 @@ namespace BridaBex
 			}
 			catch(Exception ms)
 			{
-                this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
+                this.AddToDBLog(argSql, ms.StackTrace, "SQL错误","");
                 throw new Exception("操作数据库失败。",ms);
 			}
 		}
@@ -216,7 +216,7 @@ namespace BridaBex
 			}
 			catch(Exception ms)
 			{
-                this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
+                this.AddToDBLog(argSql, ms.StackTrace, "SQL错误","");
                 throw new Exception("操作数据库失败。",ms);
 			}
 		}
@@ -299,7 +299,7 @@ namespace BridaBex
 			}
 			catch(Exception ms)
 			{
-                this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
+                this.AddToDBLog(argSql, ms.StackTrace, "SQL错误","");
 				throw new Exception("操作数据库失败。",ms);
 			}
 		}
@@ -329,7 +329,7 @@ namespace BridaBex
 			}
 			catch(Exception ms)
 			{
-                this.AddToDBLog(argSql, ms.StackTrace.ToString(), "SQL错误","");
+                this.AddToDBLog(argSql, ms.StackTrace, "SQL错误","");
                 throw new Exception("操作数据库失败。",ms);
 			}
 		}
@@ -369,7 +369,7 @@ namespace BridaBex
             string strSql = "insert into [log]([SQL], [ErrMsg],[ErrType], [Page]) Values(@SQL,@ErrMsg,@ErrType,@Page)";
 
             try { 
-                SqlCommand m_Command = new SqlCommand(strSql, (SqlConnection)this.Connection);
+                SqlCommand m_Command = new SqlCommand(strSql, m_Connection);
                 if (m_bTrans)
                 {
                     m_Command.Transaction = m_Trans;

@@ -43,7 +43,6 @@ namespace BridaBex
 					string strControlTypeName;
 					if ((strControlTypeName=argParentControl.Controls[index].GetType().Name) != null)
 					{
-						strControlTypeName = String.Intern(strControlTypeName);
 						if (strControlTypeName == "DBTextBox")
 						{
 							DBTextBox dbTextBoxTemp = (DBTextBox)argParentControl.Controls[index];

@@ -78,7 +78,6 @@ namespace BridaBex
 					string strControlTypeName;
 					if ((strControlTypeName=controlTemp.GetType().Name) != null)
 					{
-						strControlTypeName = String.Intern(strControlTypeName);
 						if (strControlTypeName == "DBTextBox")
 						{
 							DBTextBox dbTextBoxTemp = (DBTextBox)controlTemp;

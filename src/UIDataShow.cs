@@ -22,7 +22,7 @@ namespace BridaBex
 			argDataGrid.QueryCommand = argStrQuery;
 			try
 			{
-				((Control)argDataGrid).DataBind();
+				argDataGrid.DataBind();
 			}
 			catch
 			{
@@ -32,7 +32,7 @@ namespace BridaBex
 					iCurrentPageIndex--;
 				}
 				argDataGrid.CurrentPageIndex = iCurrentPageIndex;
-				((Control)argDataGrid).DataBind();
+				argDataGrid.DataBind();
 			}
 		}
 		public static void BindDataGridWithZeroPage(string argStrConn, string argStrQuery, PowerDataGrid argDataGrid)
@@ -41,7 +41,7 @@ namespace BridaBex
 			argDataGrid.TypeOfConnection = GetConntionType(argStrConn);
 			argDataGrid.QueryCommand = argStrQuery;
 			argDataGrid.CurrentPageIndex = 0;
-			((Control)argDataGrid).DataBind();
+			argDataGrid.DataBind();
 		}
 		public static void DropDownListBandData(DBDropDownList argDropDownList, bool argSpaceItem, string[] argItems)
 		{
@@ -76,7 +76,7 @@ namespace BridaBex
 		}
 		private static string GetConntionType(string argStrConn)
 		{
-			if (argStrConn.ToString().Trim().ToLower().IndexOf("provider=") < 0)
+			if (argStrConn.Trim().ToLower().IndexOf("provider=") < 0)
 			{
 				return "SQL";
 			}
@@ -224,7 +224,6 @@ namespace BridaBex
 					string strControlTypeName;
 					if ((strControlTypeName=controlTemp.GetType().Name) != null)
 					{
-						strControlTypeName = String.Intern(strControlTypeName);
 						if (strControlTypeName == "DBTextBox")
 						{
 							DBTextBox dbTextBoxTemp = (DBTextBox)controlTemp;
@@ -257,7 +256,6 @@ namespace BridaBex
 					string strControlTypeName;
 					if ((strControlTypeName=controlTemp.GetType().Name) != null)
 					{
-						strControlTypeName = String.Intern(strControlTypeName);
 						if (strControlTypeName == "DBTextBox")
 						{
 							DBTextBox dbTextBoxTemp = (DBTextBox)controlTemp;

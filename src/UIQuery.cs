@@ -163,7 +163,7 @@ namespace BridaBex
 
 					if (argParentControl.Controls[i].GetType().Name != null)
 					{
-						m_ControlType = string.IsInterned(argParentControl.Controls[i].GetType().Name);
+						m_ControlType = argParentControl.Controls[i].GetType().Name;
 
 						if (m_ControlType == "DBTextBox")
 						{
