@@ -71,7 +71,6 @@ namespace BridaBex
 			switch(argFieldType)
 			{
 				case DataFieldTypes.StringType:		
-					argDataValue = argDataValue;
 					break;
 				case DataFieldTypes.ShortTimeType:	
 					argDataValue = FormatToShortTime(argDataValue);

@@ -13,7 +13,6 @@ namespace BridaBex
 
 		public static bool bHaveData(DataSet argDataSet)
 		{
-			bool bHaveData = false;
 			foreach (DataTable dtblTemp in argDataSet.Tables)
 			{
 				if (dtblTemp.Rows.Count > 0)
@@ -21,7 +20,7 @@ namespace BridaBex
 					return true;
 				}
 			}
-			return bHaveData;
+			return false;
 		} 
 
         private static string CheckDataLengthOnControl(DBTextBox argDBTextBox)
